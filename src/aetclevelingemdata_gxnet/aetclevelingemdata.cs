@@ -861,7 +861,7 @@ namespace Ixritra.GX.CS.dalnoria
 		{
 			// The textbox entry only shows the database name not the full path, build
 			if (sDatabase.Length > 0)
-				sDatabase = Path.GetDirectoryName(sDatabase) + "\\" + tbDatabase.Text;
+				sDatabase = Path.Combine(Path.GetDirectoryName(sDatabase), tbDatabase.Text);
 			else
 				sDatabase = Path.GetFullPath(tbDatabase.Text);
 

@@ -833,7 +833,7 @@ namespace Ixritra.GX.CS.dalnoria
             // If db path has been defined, then enter path as droped by scripting for default fill in
             if (sDatabase.Length > 0)
             {
-                sDatabase = Path.GetDirectoryName(sDatabase) + "\\" + tbDatabase.Text;
+                sDatabase = Path.Combine(Path.GetDirectoryName(sDatabase), tbDatabase.Text);
             }
             else
             {
