@@ -56,7 +56,7 @@ namespace geocsaetc_gxnet.Tests
 							{
 								Messages.Add((string)Field(hOpen, "msgbox_text"));
 								Button[] Buttons = ((Button[])Field(hOpen, "buttons")).Where(b => b != null).ToArray();
-								(Buttons.FirstOrDefault(b => b.DialogResult == answer) ?? Buttons[0]).PerformClick();
+								(Buttons.FirstOrDefault(b => b.Text.Replace("&", "") == answer.ToString()) ?? Buttons[0]).PerformClick();
 							}
 					};
 					hAct.Tick += (s, e) =>
