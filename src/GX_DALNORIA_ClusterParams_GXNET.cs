@@ -1611,6 +1611,7 @@ namespace Ixritra.GX.CS.dalnoria
 				}
 				else
 				{
+					m_rX1 = rX1; m_rXn = rXn; m_rY1 = rY1; m_rYn = rYn;
 					m_nX = 1;
 					m_nY = 1;
 					m_rWindow = m_rWindow * 10;

@@ -32,7 +32,7 @@ namespace GeoEngine.Core.GXNet
 
 		internal List<Chan> m_Chans = new List<Chan>();
 		internal List<Line> m_Lines = new List<Line>();
-		readonly Dictionary<int, List<string>> m_Selections = new Dictionary<int, List<string>>();
+		static readonly Dictionary<int, List<string>> s_Selections = new Dictionary<int, List<string>>();	// kept across opens, as a host's are
 		string m_sPath;
 		bool m_bChanged;
 
@@ -180,14 +180,14 @@ namespace GeoEngine.Core.GXNet
 
 		public int GetSelect()
 		{
-			int iSelect = m_Selections.Count + 1;
-			m_Selections[iSelect] = m_Lines.Where(l => l.bSelected).Select(l => l.sName).ToList();
+			int iSelect = s_Selections.Count + 1;
+			s_Selections[iSelect] = m_Lines.Where(l => l.bSelected).Select(l => l.sName).ToList();
 			return iSelect;
 		}
 
 		public void SetSelect(int iSelect)
 		{
-			List<string> Names = m_Selections[iSelect];
+			List<string> Names = s_Selections[iSelect];
 			foreach (Line hLine in m_Lines)
 				hLine.bSelected = Names.Contains(hLine.sName);
 			m_bChanged = true;

@@ -32,9 +32,9 @@ namespace GeoEngine.Core.GXNet
 
 		public void ConvertXY(ref double rX, ref double rY)
 		{
-			(double rLon, double rLat) = m_hTransform.MathTransform.Transform(rX, rY);
-			rX = rLon;
-			rY = rLat;
+			double[] rLonLat = m_hTransform.MathTransform.Transform(new[] { rX, rY });
+			rX = rLonLat[0];
+			rY = rLonLat[1];
 		}
 
 		public void Dispose() { }
