@@ -189,8 +189,7 @@ namespace GeoEngine.Core.GXNet
 		{
 			List<string> Names = s_Selections[iSelect];
 			foreach (Line hLine in m_Lines)
-				hLine.bSelected = Names.Contains(hLine.sName);
-			m_bChanged = true;
+				SetSelected(hLine, Names.Contains(hLine.sName));
 		}
 
 		// sNames: line names separated by commas, "*" for all; iMode 0 selects them, 1 deselects them.
@@ -199,8 +198,13 @@ namespace GeoEngine.Core.GXNet
 			string[] Names = sNames.Split(',').Select(s => s.Trim()).ToArray();
 			foreach (Line hLine in m_Lines)
 				if (Names.Contains("*") || Names.Contains(hLine.sName, StringComparer.OrdinalIgnoreCase))
-					hLine.bSelected = iMode == 0;
-			m_bChanged = true;
+					SetSelected(hLine, iMode == 0);
+		}
+
+		void SetSelected(Line hLine, bool bSelected)
+		{
+			m_bChanged |= hLine.bSelected != bSelected;
+			hLine.bSelected = bSelected;
 		}
 		#endregion
 
