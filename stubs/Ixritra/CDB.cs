@@ -285,6 +285,7 @@ namespace GeoEngine.Core.GXNet
 		void Read()
 		{
 			Line hLine = null;
+			int iWidth = 0;	// values in a row: fixed once the lines begin
 			List<double[]> Rows = new List<double[]>();
 			int iLineNumber = 0;
 			foreach (string sRaw in File.ReadAllLines(m_sPath))
@@ -303,11 +304,11 @@ namespace GeoEngine.Core.GXNet
 				{
 					EndLine(hLine, Rows);
 					hLine = new Line { sName = Tokens[1], bSelected = Tokens[2] == "1", sClass = Tokens.Length > 3 ? Tokens[3] : "" };
+					iWidth = m_Chans.Sum(c => c.iWidth);
 					m_Lines.Add(hLine);
 				}
 				else
 				{
-					int iWidth = m_Chans.Sum(c => c.iWidth);
 					if (hLine == null || Tokens.Length != iWidth)
 						CSYS.Abort(m_sPath + ":" + iLineNumber + ": a row of " + iWidth + " values under a LINE was expected");
 					Rows.Add(Tokens.Select(s => s == "*" ? CSYS.rDUMMY : double.Parse(s, CultureInfo.InvariantCulture)).ToArray());

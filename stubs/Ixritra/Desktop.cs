@@ -13,7 +13,6 @@ namespace Ixritra.Desktop.GXNet
 	{
 		static readonly List<CEDB> s_Loaded = new List<CEDB>();
 		string m_sPath = "";
-		string m_sCurLine = "";
 
 		public int Handle { get; private set; }
 
@@ -52,7 +51,7 @@ namespace Ixritra.Desktop.GXNet
 		public CDB Lock() { return CDB.Open(m_sPath, "SUPER", ""); }
 		public void UnLock() { }
 		public void IGetName(ref string sName) { sName = m_sPath; }
-		public void SetCurLine(string sLine) { m_sCurLine = sLine; }
+		public void SetCurLine(string sLine) { }	// there is no desktop view to move to the line
 		public void Dispose() { }
 	}
 

@@ -113,7 +113,8 @@ namespace GeoEngine.Core.GXNet
 		public static void ErrorTag(string sTag, string sValue)
 		{
 			s_sError = s_sError.Replace(sTag, sValue);
-			Console.Error.WriteLine(s_sError);
+			if (!s_sError.Contains("%"))	// printed once, when its last tag is filled
+				Console.Error.WriteLine(s_sError);
 		}
 
 		public static int iClearErrAP()
