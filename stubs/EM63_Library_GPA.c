@@ -217,7 +217,7 @@ short ModeLevel(double *dataVector, int numPoints, int dataWidth, int xCol, int 
  * is fitted by a times the soil vector s, a = (r.s)/(s.s). The chi2 is the sum of (r - a.s)^2 over the sum of r^2 (0 where r is all zero),
  * and r - a.s replaces the data columns. A soil vector of zeros is first set to the mean over all points of their data columns,
  * each point's divided by its first data column (points whose first column is zero or a dummy left out).
- * A dummy in a point's columns makes its chi2 a dummy and leaves its columns as they were. */
+ * A dummy in a point's columns makes its chi2 and all its columns dummies. */
 short Chi2Fit(double *dataVector, int numPoints, int dataWidth, int xCol, int yCol, int timeCol, double *chi2Vector,
 	int *columnList, double *soilVector, int numColumns,
 	double smallDistWindow, double largeDistWindow, double smallTimeWindow, double largeTimeWindow)
@@ -281,6 +281,8 @@ short Chi2Fit(double *dataVector, int numPoints, int dataWidth, int xCol, int yC
 				dummy = 1;
 		if (dummy) {
 			chi2Vector[i] = DUMMY;
+			for (c = 0; c < numColumns; c++)
+				row[columnList[c]] = DUMMY;
 			continue;
 		}
 		for (c = 0; c < numColumns; c++) {

@@ -291,8 +291,8 @@ namespace GeoEngine.Core.GXNet
 			foreach (string sRaw in File.ReadAllLines(m_sPath))
 			{
 				iLineNumber++;
-				string[] Tokens = sRaw.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				if (Tokens.Length == 0 || Tokens[0].StartsWith("#"))
+				string[] Tokens = sRaw.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);	// '#' to the end of a line is a comment
+				if (Tokens.Length == 0)
 					continue;
 				if (Tokens[0] == "CHANNEL" && Tokens.Length >= 3)
 				{

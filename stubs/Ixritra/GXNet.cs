@@ -19,7 +19,7 @@ namespace GeoEngine.Core.GXNet
 		public CGXAttribute(string sDescription) { }
 	}
 
-	public enum DB_SYMB_TYPE { LINE = 1, CHAN = 2 }
+	public enum DB_SYMB_TYPE { CHAN = 2 }
 	public enum LST_SORT_TYPE { ASCENDING = 0 }
 	public enum LST_SORT_FLAGS { NOCASE = 0 }
 
@@ -195,12 +195,10 @@ namespace GeoEngine.Core.GXNet
 		public int iSize() { return m_Items.Count; }
 		public void GtItem(int iColumn, int i, ref string sItem) { sItem = m_Items[i]; }
 
-		// Sorted by name, without regard to case: iOrder 0 ascending, 1 descending.
+		// Sorted by name, ascending, without regard to case.
 		public void Sort(int iColumn, int iOrder)
 		{
 			m_Items.Sort(StringComparer.OrdinalIgnoreCase);
-			if (iOrder == 1)
-				m_Items.Reverse();
 		}
 
 		public void Dispose() { }
@@ -249,7 +247,7 @@ namespace GeoEngine.Core.GXNet
 		public void Dispose() { }
 	}
 
-	// The values of an array channel: iLen() rows of iWidth() columns.
+	// The values of an array channel: iLen() rows of m_iWidth columns.
 	public class CVA : IDisposable
 	{
 		internal double[] m_rData = new double[0];
@@ -269,7 +267,6 @@ namespace GeoEngine.Core.GXNet
 			m_rData = rData;
 		}
 
-		public int iWidth() { return m_iWidth; }
 		public double rGetReal(int iRow, int iColumn) { return m_rData[iRow * m_iWidth + iColumn]; }
 		public void SetReal(int iRow, int iColumn, double r) { m_rData[iRow * m_iWidth + iColumn] = r; }
 		public void Dispose() { }

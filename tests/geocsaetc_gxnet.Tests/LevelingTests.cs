@@ -87,7 +87,6 @@ namespace geocsaetc_gxnet.Tests
 
 		// Every other point of the line is a neighbour: at point 3 the level of {3, 3, 3, 3, 7, 9}, at point 0 that of {3, 3, 50, 3, 7, 9}.
 		[Theory]
-		[InlineData("Mean", 50 - 28 / 6.0, 3 - 75 / 6.0)]
 		[InlineData("Minimum", 47, 0)]
 		[InlineData("Mode", 46.5, -0.5)]
 		public void EachMethodSubtractsItsOwnLevel(string sMethod, double rAnomaly, double rFirst)

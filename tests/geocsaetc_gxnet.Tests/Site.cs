@@ -119,7 +119,7 @@ namespace geocsaetc_gxnet.Tests
 				int iChan = hDB.FindSymb(sChannel, 2);
 				CVA hVA = CVA.Create(1, 0, 1);
 				hDB.GetChanVA(hDB.FindSymb(sLine, 1), iChan, hVA);
-				return Enumerable.Range(0, hVA.iLen()).Select(p => Enumerable.Range(0, hVA.iWidth()).Select(c => hVA.rGetReal(p, c)).ToArray()).ToArray();
+				return Enumerable.Range(0, hVA.iLen()).Select(p => Enumerable.Range(0, hDB.iGetChanArraySize(iChan)).Select(c => hVA.rGetReal(p, c)).ToArray()).ToArray();
 			}
 			finally
 			{

@@ -49,6 +49,7 @@ namespace geocsaetc_gxnet.Tests
 			using (Site hSite = new Site())
 			{
 				string sDatabase = Settings(hSite, "No", "G1", "G2", "G3");
+				File.WriteAllText(sDatabase, File.ReadAllText(sDatabase).Replace("\n40 0 40 10 5 2.5", "\n40 0 40 10 * 2.5"));	// a dummy G2 at 40 m
 				Assert.Empty(hSite.Run(typeof(aetcsoilmetaldiscrim), PressOK));
 
 				double[] rChi2 = Site.Column(sDatabase, "L0", "Chi2");
@@ -57,6 +58,7 @@ namespace geocsaetc_gxnet.Tests
 				// what the soil vector does not explain: nothing at the first anomaly, much of the second
 				Assert.InRange(Math.Abs(Site.Column(sDatabase, "L0", "G3_discrim")[21]), 0, 5);
 				Assert.InRange(Site.Column(sDatabase, "L0", "G3_discrim")[61], 20, 50);
+				Assert.All(new[] { "Chi2", "G1_discrim", "G2_discrim", "G3_discrim" }, s => Assert.Equal(-1.0E32, Site.Column(sDatabase, "L0", s)[40]));
 				Assert.Contains("AETCMETALSOLIDISCRIM.PROVIDECUSTOMSOILVECTOR=No", File.ReadAllText(Path.Combine(hSite.Folder, "geocsaetc_gxnet.ini")));
 			}
 		}
