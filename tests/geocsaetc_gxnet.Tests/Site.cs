@@ -117,9 +117,10 @@ namespace geocsaetc_gxnet.Tests
 			try
 			{
 				int iChan = hDB.FindSymb(sChannel, 2);
+				int iWidth = hDB.iGetChanArraySize(iChan);
 				CVA hVA = CVA.Create(1, 0, 1);
 				hDB.GetChanVA(hDB.FindSymb(sLine, 1), iChan, hVA);
-				return Enumerable.Range(0, hVA.iLen()).Select(p => Enumerable.Range(0, hDB.iGetChanArraySize(iChan)).Select(c => hVA.rGetReal(p, c)).ToArray()).ToArray();
+				return Enumerable.Range(0, hVA.iLen()).Select(p => Enumerable.Range(0, iWidth).Select(c => hVA.rGetReal(p, c)).ToArray()).ToArray();
 			}
 			finally
 			{

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using GeoEngine.Core.GXNet;
 using Ixritra.GX.CS.dalnoria;
 using Xunit;
 
@@ -58,7 +59,7 @@ namespace geocsaetc_gxnet.Tests
 				// what the soil vector does not explain: nothing at the first anomaly, much of the second
 				Assert.InRange(Math.Abs(Site.Column(sDatabase, "L0", "G3_discrim")[21]), 0, 5);
 				Assert.InRange(Site.Column(sDatabase, "L0", "G3_discrim")[61], 20, 50);
-				Assert.All(new[] { "Chi2", "G1_discrim", "G2_discrim", "G3_discrim" }, s => Assert.Equal(-1.0E32, Site.Column(sDatabase, "L0", s)[40]));
+				Assert.All(new[] { "Chi2", "G1_discrim", "G2_discrim", "G3_discrim" }, s => Assert.Equal(CSYS.rDUMMY, Site.Column(sDatabase, "L0", s)[40]));
 				Assert.Contains("AETCMETALSOLIDISCRIM.PROVIDECUSTOMSOILVECTOR=No", File.ReadAllText(Path.Combine(hSite.Folder, "geocsaetc_gxnet.ini")));
 			}
 		}
