@@ -488,7 +488,7 @@ namespace Ixritra.GX.CS.dalnoria
 		{
 			// Check chosen database file and append the .gdb extension if missing
 			tbDatabase.Text = tbDatabase.Text.Trim ();
-			if (!tbDatabase.Text.EndsWith(".gdb"))
+			if (!tbDatabase.Text.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase))
 				tbDatabase.Text += ".gdb";
 			if (!File.Exists(sDatabase))
 				CSYS.Abort ("Could not find database file " + sDatabase);
@@ -498,14 +498,17 @@ namespace Ixritra.GX.CS.dalnoria
 			{
 				if (1 == CEDB.iLoaded(sDatabase))
 				{
-					hESDB = CEDB.Current();
+					hESDB = CEDB.Load(sDatabase);
 					hSDB  = hESDB.Lock();
 				}
 				else
 					hSDB = CDB.Open(sDatabase, "SUPER", "");
 				int iLine = hSDB.FirstSelLine();
 				if (1 != hSDB.iIsLineValid(iLine))
+				{
+					ReleaseSiteDB (sDatabase);
 					CSYS.Abort ("There are no selected lines in the database.");
+				}
 				ReleaseSiteDB (sDatabase);
 			}
 			
@@ -797,6 +800,9 @@ namespace Ixritra.GX.CS.dalnoria
 					{
 						CSYS.Abort ("The chosen database file is Read-Only - Please try again.");
 					}
+					// The same name in another folder leaves the text as it was: refill the channel lists here
+					if (tbDatabase.Text.Equals(Path.GetFileName(OpenFileDialog.FileName).Trim()))
+						tbDatabase_TextChanged (tbDatabase, EventArgs.Empty);
 					tbDatabase.Text = Path.GetFileName(OpenFileDialog.FileName).Trim();
 				}
 			}
@@ -907,7 +913,7 @@ namespace Ixritra.GX.CS.dalnoria
 			// Fill the Data-Channels Textbox
 			if (1 == CEDB.iLoaded(sDatabase))
 			{
-				hESDB = CEDB.Current();
+				hESDB = CEDB.Load(sDatabase);
 				hSDB  = hESDB.Lock();
 			}
 			else
@@ -944,7 +950,7 @@ namespace Ixritra.GX.CS.dalnoria
 		{
 			if (1 == CEDB.iLoaded(sDB))
 			{
-				hESDB = CEDB.Current();
+				hESDB = CEDB.Load(sDB);
 				hSDB  = hESDB.Lock();
 			}
 			else

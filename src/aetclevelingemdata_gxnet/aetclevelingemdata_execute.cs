@@ -41,7 +41,10 @@ namespace Ixritra.GX.CS.dalnoria
 						pColumns, hTable.iColumns, rSmallDistWindow, rLargeDistWindow, rSmallTimeWindow, rLargeTimeWindow);
 			}
 			if (iResult != 0)
+			{
+				ReleaseSiteDB (sDatabase);
 				CSYS.Abort ("Leveling the data failed (" + cmbLevelingMethod.Text + " returned " + iResult + ").");
+			}
 
 			// Write the leveled values back into the same channels, line by line
 			hVV = CVV.Create (1, 0);

@@ -9,10 +9,12 @@ using GeoEngine.Core.GXNet;
 namespace Ixritra.Desktop.GXNet
 {
 	// There is no desktop here: a database is loaded only when Load is called in the same run.
+	// A loaded database that is locked stays locked until UnLock: a second Lock fails.
 	public class CEDB : IDisposable
 	{
 		static readonly List<CEDB> s_Loaded = new List<CEDB>();
 		string m_sPath = "";
+		bool m_bLocked;
 
 		public int Handle { get; private set; }
 
@@ -48,8 +50,15 @@ namespace Ixritra.Desktop.GXNet
 
 		public static void UnLoad(string sPath) { s_Loaded.Remove(Find(sPath)); }
 
-		public CDB Lock() { return CDB.Open(m_sPath, "SUPER", ""); }
-		public void UnLock() { }
+		public CDB Lock()
+		{
+			if (m_bLocked)
+				CSYS.Abort("The database " + m_sPath + " is locked.");
+			m_bLocked = true;
+			return CDB.Open(m_sPath, "SUPER", "");
+		}
+
+		public void UnLock() { m_bLocked = false; }
 		public void IGetName(ref string sName) { sName = m_sPath; }
 		public void SetCurLine(string sLine) { }	// there is no desktop view to move to the line
 		public void Dispose() { }

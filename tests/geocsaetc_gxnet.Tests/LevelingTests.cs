@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using Ixritra.Desktop.GXNet;
 using Ixritra.GX.CS.dalnoria;
 using Xunit;
 
@@ -134,6 +135,44 @@ namespace geocsaetc_gxnet.Tests
 				Assert.Equal(new double[] { 0, 0, 0 }, rGates[0]);
 				Assert.Equal(new double[] { 4, 2, 1 }, rGates[1]);
 				Assert.Equal(new double[] { 8, 12, 8, 12, 8 }, Site.Column(sDatabase, "L0", "EM"));
+			}
+		}
+
+		[Fact]
+		public void ADatabaseNamedWithACapitalExtensionKeepsTheChosenChannels()
+		{
+			using (Site hSite = new Site())
+			{
+				string sDatabase = hSite.Write("site.GDB", Database(5, (l, i) => 10 + i % 2, true));
+				Settings(hSite, sDatabase, "Minimum", "Selected lines", "EM");
+				Assert.Empty(hSite.Run(typeof(aetclevelingemdata), PressOK));
+				Assert.Equal(new double[] { 0, 1, 0, 1, 0 }, Site.Column(sDatabase, "L0", "EM"));
+			}
+		}
+
+		// The desktop has the database loaded: OK with no selected lines stops, and leaves it unlocked for the next OK.
+		[Fact]
+		public void NoSelectedLinesInTheLoadedDatabaseLeavesItUnlocked()
+		{
+			using (Site hSite = new Site())
+			{
+				string sDatabase = hSite.Write("site.gdb", Database(5, (l, i) => 10 + i % 2, false));
+				Settings(hSite, sDatabase, "Minimum", "Selected lines", "EM");
+				CEDB.Load(sDatabase);
+				try
+				{
+					Assert.Equal(new[] { "There are no selected lines in the database." }, hSite.Run(typeof(aetclevelingemdata), f =>
+					{
+						PressOK(f);
+						Site.Get<ComboBox>(f, "cmbLinesToProcess").Text = "All lines";
+						PressOK(f);
+					}));
+				}
+				finally
+				{
+					CEDB.UnLoad(sDatabase);
+				}
+				Assert.Equal(new double[] { 0, 1, 0, 1, 0 }, Site.Column(sDatabase, "L0", "EM"));
 			}
 		}
 
