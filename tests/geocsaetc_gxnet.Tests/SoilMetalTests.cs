@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using GeoEngine.Core.GXNet;
+using Ixritra.Desktop.GXNet;
 using Ixritra.GX.CS.dalnoria;
 using Xunit;
 
@@ -91,6 +92,61 @@ namespace geocsaetc_gxnet.Tests
 				Assert.Equal(80, rDiscrim.Length);
 				Assert.All(rDiscrim, r => Assert.Equal(3, r.Length));
 				Assert.InRange(rDiscrim[61][2], 20, 50);
+				Assert.InRange(Site.Column(sDatabase, "L0", "Chi2")[61], 0.3, 1);
+			}
+		}
+
+		// Another database loaded after the chosen one is the desktop's current: the dialog still reads the chosen one.
+		[Fact]
+		public void TheChosenLoadedDatabaseIsTheOneRead()
+		{
+			using (Site hSite = new Site())
+			{
+				string sDatabase = Settings(hSite, "No");
+				string sOther = hSite.Write("other.gdb", "CHANNEL X 1\nCHANNEL Y 1\nCHANNEL Time 1\nCHANNEL EM 1\nLINE L0 1\n0 0 0 1\n");
+				CEDB.Load(sDatabase);
+				CEDB.Load(sOther);
+				try
+				{
+					Assert.Empty(hSite.Run(typeof(aetcsoilmetaldiscrim), f =>
+					{
+						Site.Get<TextBox>(f, "tbDatabase").Text = "site.gdb";
+						Site.Get<ComboBox>(f, "cmbTime").Text = "Time";
+						Site.Select(f, "lbxDataChannels", "G1", "G2", "G3");
+						PressOK(f);
+					}));
+				}
+				finally
+				{
+					CEDB.UnLoad(sDatabase);
+					CEDB.UnLoad(sOther);
+				}
+				Assert.InRange(Site.Column(sDatabase, "L0", "Chi2")[61], 0.3, 1);
+			}
+		}
+
+		// The desktop has the database loaded: OK with no selected lines stops, and leaves it unlocked for the next OK.
+		[Fact]
+		public void NoSelectedLinesInTheLoadedDatabaseLeavesItUnlocked()
+		{
+			using (Site hSite = new Site())
+			{
+				string sDatabase = Settings(hSite, "No", "G1", "G2", "G3");
+				File.WriteAllText(sDatabase, File.ReadAllText(sDatabase).Replace("LINE L0 1", "LINE L0 0"));
+				CEDB.Load(sDatabase);
+				try
+				{
+					Assert.Equal(new[] { "There are no selected lines in the database." }, hSite.Run(typeof(aetcsoilmetaldiscrim), f =>
+					{
+						PressOK(f);
+						Site.Get<ComboBox>(f, "cmbLinesToProcess").Text = "All lines";
+						PressOK(f);
+					}));
+				}
+				finally
+				{
+					CEDB.UnLoad(sDatabase);
+				}
 				Assert.InRange(Site.Column(sDatabase, "L0", "Chi2")[61], 0.3, 1);
 			}
 		}

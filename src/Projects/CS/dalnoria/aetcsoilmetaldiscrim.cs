@@ -431,7 +431,7 @@ namespace Ixritra.GX.CS.dalnoria
         private void ValidateAllInput()
         {
             tbDatabase.Text = tbDatabase.Text.Trim();
-            if (!tbDatabase.Text.EndsWith(".gdb"))
+            if (!tbDatabase.Text.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase))
             {
                 tbDatabase.Text += ".gdb";
             }
@@ -445,7 +445,7 @@ namespace Ixritra.GX.CS.dalnoria
             {
                 if (1 == CEDB.iLoaded(sDatabase))
                 {
-                    hESDB = CEDB.Current();
+                    hESDB = CEDB.Load(sDatabase);
                     hSDB = hESDB.Lock();
                 }
                 else
@@ -456,6 +456,7 @@ namespace Ixritra.GX.CS.dalnoria
                 int line = hSDB.FirstSelLine();
                 if (1 != hSDB.iIsLineValid(line))
                 {
+                    ReleaseSiteDB(sDatabase);
                     CSYS.Abort("There are no selected lines in the database.");
                 }
 
@@ -781,6 +782,11 @@ namespace Ixritra.GX.CS.dalnoria
                         CSYS.Abort("The chosen database file is Read-Only - Please try again.");
                     }
 
+                    // The same name in another folder leaves the text as it was: refill the channel lists here
+                    if (tbDatabase.Text.Equals(Path.GetFileName(OpenFileDialog.FileName).Trim()))
+                    {
+                        tbDatabase_TextChanged(tbDatabase, EventArgs.Empty);
+                    }
                     tbDatabase.Text = Path.GetFileName(OpenFileDialog.FileName).Trim();
                 }
             }
@@ -862,7 +868,7 @@ namespace Ixritra.GX.CS.dalnoria
             // The channels will be concatenated together, in the order they are displayed - insert then into a string and display that
             if (1 == CEDB.iLoaded(sDatabase))
             {
-                hESDB = CEDB.Current();
+                hESDB = CEDB.Load(sDatabase);
                 hSDB = hESDB.Lock();
             }
             else
@@ -906,7 +912,7 @@ namespace Ixritra.GX.CS.dalnoria
         {
             if (1 == CEDB.iLoaded(sDB))
             {
-                hESDB = CEDB.Current();
+                hESDB = CEDB.Load(sDB);
                 hSDB = hESDB.Lock();
             }
             else

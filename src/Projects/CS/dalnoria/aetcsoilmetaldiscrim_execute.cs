@@ -27,12 +27,14 @@ namespace Ixritra.GX.CS.dalnoria
                 string[] sNumbers = File.ReadAllText(sSoilVectorTextFile).Split(new char[] { ' ', '\t', '\r', '\n', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
                 if (sNumbers.Length != hTable.iColumns)
                 {
+                    ReleaseSiteDB(sDatabase);
                     CSYS.Abort("The soil vector file \"" + sSoilVectorTextFile + "\" must hold " + hTable.iColumns + " numbers, one a data column; it holds " + sNumbers.Length + ".");
                 }
                 for (int i = 0; i < sNumbers.Length; i++)
                 {
                     if (!isNumeric(sNumbers[i], NumberStyles.Float))
                     {
+                        ReleaseSiteDB(sDatabase);
                         CSYS.Abort("The soil vector file \"" + sSoilVectorTextFile + "\" holds \"" + sNumbers[i] + "\", which is not a number.");
                     }
                     rSoilVector[i] = Double.Parse(sNumbers[i], NumberStyles.Float, CultureInfo.CurrentCulture);
@@ -54,6 +56,7 @@ namespace Ixritra.GX.CS.dalnoria
             }
             if (iResult != 0)
             {
+                ReleaseSiteDB(sDatabase);
                 CSYS.Abort("The soil-metal discrimination failed (Chi2Fit returned " + iResult + ").");
             }
 
