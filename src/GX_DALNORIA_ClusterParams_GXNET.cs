@@ -293,7 +293,7 @@ namespace Ixritra.GX.CS.dalnoria
             this.tcclustering.SelectedIndex = 0;
             this.tcclustering.Size = new System.Drawing.Size(416, 392);
             this.tcclustering.TabIndex = 1;
-            this.tcclustering.SelectedIndexChanged += new System.EventHandler(this.tbdate_TextChanged);
+            this.tcclustering.SelectedIndexChanged += new System.EventHandler(this.tcclustering_SelectedIndexChanged);
             // 
             // tpdatadefinition
             // 
@@ -1379,9 +1379,9 @@ namespace Ixritra.GX.CS.dalnoria
 
 			if(tbtargetgdb.Text.Trim().Length > 0)
 			{
-				if(CSYS.iFileExist(tbtargetgdb.Text.Trim()) == 1)
+				if(CSYS.iFileExist(Path.Combine(m_strTargetDirectory,tbtargetgdb.Text.Trim())) == 1)
 				{
-					CSYS.IAbsoluteFileName(tbtargetgdb.Text.Trim(),ref m_strTargetCombined);
+					CSYS.IAbsoluteFileName(Path.Combine(m_strTargetDirectory,tbtargetgdb.Text.Trim()),ref m_strTargetCombined);
 					m_strTargetDirectory = Path.GetDirectoryName(m_strTargetCombined);
 					m_strTargetGDB = Path.GetFileName(m_strTargetCombined);
 					if(Ixritra.Desktop.GXNet.CEDB.iLoaded(m_strTargetCombined) == 1)
@@ -1503,12 +1503,14 @@ namespace Ixritra.GX.CS.dalnoria
 			if(tbsitegdb.Text.Trim().Length > 0)
 			{
 				this.m_strSiteGDB = Path.GetFileName(tbsitegdb.Text.Trim());
-				this.m_strSiteDirectory = Path.GetDirectoryName(tbsitegdb.Text.Trim());
+				this.m_strSiteDirectory = Path.GetDirectoryName(Path.Combine(m_strSiteDirectory,tbsitegdb.Text.Trim()));
 			}
 			//browse to get file path
 			filebrowse("gdb", false,"Ixritra Database (*.gdb)" + '|' + "*.gdb", ref m_strSiteGDB,ref m_strSiteDirectory);
 			//come together
 			m_strSiteCombined = Path.Combine(m_strSiteDirectory,m_strSiteGDB);
+			//nothing to open: the browse was cancelled, or the file chosen does not exist
+			if(CSYS.iFileExist(m_strSiteCombined)==0) return;
 			//close it, this step must be done before use it
 			if(Ixritra.Desktop.GXNet.CEDB.iLoaded(m_strSiteCombined)==1)
 			{
@@ -1651,7 +1653,7 @@ namespace Ixritra.GX.CS.dalnoria
 			if(tbtargetgdb.Text.Trim().Length > 0)
 			{
 				this.m_strTargetGDB = Path.GetFileName(tbtargetgdb.Text.Trim());
-				this.m_strTargetDirectory = Path.GetDirectoryName(tbtargetgdb.Text.Trim());
+				this.m_strTargetDirectory = Path.GetDirectoryName(Path.Combine(m_strTargetDirectory,tbtargetgdb.Text.Trim()));
 			}
 
 			//browse to get file path
@@ -1727,6 +1729,8 @@ namespace Ixritra.GX.CS.dalnoria
 
 		private void rbtcreatepolygons_Click(object sender, System.EventArgs e)
 		{
+			//a lone radio button: each click turns the option over
+			rbtcreatepolygons.Checked = m_iCreatePly == 0;
 			m_iCreatePly = rbtcreatepolygons.Checked ? 1 : 0;
 		}
 		private void tcclustering_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -1915,9 +1919,9 @@ namespace Ixritra.GX.CS.dalnoria
 				tbsitegdb.Text = tbsitegdb.Text.Trim()+".gdb";
 			}
 			this.m_strSiteGDB = Path.GetFileName(tbsitegdb.Text.Trim());
-			this.m_strSiteDirectory = Path.GetDirectoryName(tbsitegdb.Text.Trim());
+			this.m_strSiteDirectory = Path.GetDirectoryName(Path.Combine(m_strSiteDirectory,tbsitegdb.Text.Trim()));
 			m_strSiteCombined = Path.Combine(m_strSiteDirectory,m_strSiteGDB);
-			if(CSYS.iFileExist(tbsitegdb.Text.Trim())==0)
+			if(CSYS.iFileExist(m_strSiteCombined)==0)
 			{
 				MessageBox.Show("Please select an existing site database");
 				tbsitegdb.Text ="";
@@ -1936,9 +1940,9 @@ namespace Ixritra.GX.CS.dalnoria
 			{
 				tbtargetgdb.Text = tbtargetgdb.Text.Trim()+".gdb";
 			}
-			if(CSYS.iFileExist(tbtargetgdb.Text.Trim())==1)
+			if(CSYS.iFileExist(Path.Combine(m_strTargetDirectory,tbtargetgdb.Text.Trim()))==1)
 			{
-				CSYS.IAbsoluteFileName(tbtargetgdb.Text.Trim(),ref m_strTargetCombined);
+				CSYS.IAbsoluteFileName(Path.Combine(m_strTargetDirectory,tbtargetgdb.Text.Trim()),ref m_strTargetCombined);
 				m_strTargetGDB = Path.GetFileName(tbtargetgdb.Text.Trim());
 				m_strTargetDirectory = Path.GetDirectoryName(m_strTargetCombined);
 			}
@@ -2130,7 +2134,7 @@ namespace Ixritra.GX.CS.dalnoria
 		{
 			GetTextVal(tbazimuthdeviatn,ref  m_rAzimuthdeviatn);
 			//check if there is negative value
-			if(m_rAzimuthdeviatn < 0)
+			if(m_rAzimuthdeviatn < 0 && m_rAzimuthdeviatn != CSYS.rDUMMY)
 			{
 				m_rAzimuthdeviatn = -m_rAzimuthdeviatn;
 				Settextval(tbazimuthdeviatn,m_rAzimuthdeviatn);
@@ -2141,7 +2145,7 @@ namespace Ixritra.GX.CS.dalnoria
 		{
 			GetTextVal(tbsliceexpansion,ref m_rSliceexpansion);
 			//check if there is negative value
-			if(m_rSliceexpansion < 0)
+			if(m_rSliceexpansion < 0 && m_rSliceexpansion != CSYS.rDUMMY)
 			{
 				m_rSliceexpansion = -m_rSliceexpansion;
 				Settextval(tbsliceexpansion,m_rSliceexpansion);
@@ -2342,6 +2346,8 @@ namespace Ixritra.GX.CS.dalnoria
 							catch( Exception ex )
 							{
 								this.m_hSDB.Dispose();
+								m_hTDB.UnLockAllSymb();
+								m_hTDB.Dispose();
 								MessageBox.Show("Failed to execute math expression ("+ ex.Message + ")");
 								return;
 							}
@@ -2378,6 +2384,10 @@ namespace Ixritra.GX.CS.dalnoria
 
 							if(iPosPeaks < 1)
 							{
+								m_hSDB.SetSelect(iSelect);
+								this.m_hSDB.Dispose();
+								m_hTDB.UnLockAllSymb();
+								m_hTDB.Dispose();
 								MessageBox.Show("No positive peaks.  Please modify your arguments.");
 								return;
 							}
@@ -2479,6 +2489,11 @@ namespace Ixritra.GX.CS.dalnoria
 								if(iFid == -1)
 								{
 									MessageBox.Show("Can not create ID channel in the target database.");
+									m_hSDB.SetSelect(iSelect);
+									m_hSDB.UnLockAllSymb();
+									this.m_hSDB.Dispose();
+									m_hTDB.UnLockAllSymb();
+									m_hTDB.Dispose();
 									return;
 								}
 								m_hTDB.Associate(iTGrp,iFid);
@@ -2514,6 +2529,14 @@ namespace Ixritra.GX.CS.dalnoria
 							this.m_hSDB.Dispose();
 							m_hTDB.UnLockAllSymb();
 							m_hTDB.Dispose();
+						}
+						else
+						{
+							this.m_hSDB.Dispose();
+							m_hTDB.UnLockAllSymb();
+							m_hTDB.Dispose();
+							MessageBox.Show("There is no channel " + m_strChannel + " in the site database.");
+							return;
 						}
 					}
 

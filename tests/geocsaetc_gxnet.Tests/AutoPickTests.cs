@@ -103,6 +103,70 @@ namespace geocsaetc_gxnet.Tests
 			}
 		}
 
+		// Started in another folder than the databases': the site and target boxes show file names only.
+		[Fact]
+		public void TheBoxesThatShowFileNamesKeepTheirDatabasesFolder()
+		{
+			using (Site hSite = new Site())
+			{
+				Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(hSite.Folder, "work")).FullName;
+				Settings(hSite, false);
+				string sTargets = hSite.Write("targets.gdb", "CHANNEL X 1\nCHANNEL Y 1\nLINE Old 1 TARGETS\n1 2\n");
+				string sSiteBox = null;
+				Assert.Empty(hSite.Run(typeof(dalnoriaClusterParams), f =>
+				{
+					typeof(dalnoriaClusterParams).GetMethod("tbsitegdb_Leave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { f, EventArgs.Empty });
+					sSiteBox = Site.Get<TextBox>(f, "tbsitegdb").Text;
+				}));
+				Assert.Equal("site.gdb", sSiteBox);
+				Assert.Contains("LINE Old 1 TARGETS", File.ReadAllText(sTargets));	// the target database is not made anew
+			}
+		}
+
+		[Fact]
+		public void CancellingTheSiteBrowseWithAnEmptySiteBoxChangesNothing()
+		{
+			using (Site hSite = new Site())
+			{
+				string sSiteBox = null;
+				Assert.Empty(hSite.Run(typeof(dalnoriaClusterParams), f =>
+				{
+					// closes the file dialog as soon as it shows
+					Timer hCancel = new Timer { Interval = 50 };
+					hCancel.Tick += (s, e) =>
+					{
+						foreach (Form hOpen in Application.OpenForms.Cast<Form>().ToList())
+							if (hOpen != f && hOpen.Visible && hOpen.GetType().Name != "MessageBoxForm")
+								hOpen.Close();
+					};
+					hCancel.Start();
+					Site.Get<Button>(f, "btnsitfilebrowse").PerformClick();
+					hCancel.Stop();
+					sSiteBox = Site.Get<TextBox>(f, "tbsitegdb").Text;
+				}));
+				Assert.Equal("", sSiteBox);
+			}
+		}
+
+		[Fact]
+		public void ThePolygonOptionTurnsOffAndOnAgain()
+		{
+			using (Site hSite = new Site())
+			{
+				Settings(hSite, false);
+				bool[] States = null;
+				hSite.Run(typeof(dalnoriaClusterParams), f =>
+				{
+					RadioButton hPolygons = Site.Get<RadioButton>(f, "rbtcreatepolygons");
+					hPolygons.PerformClick();
+					bool bFirst = hPolygons.Checked;
+					hPolygons.PerformClick();
+					States = new[] { bFirst, hPolygons.Checked };
+				});
+				Assert.Equal(new[] { false, true }, States);
+			}
+		}
+
 		[Theory]
 		[InlineData("2", true, "The footprint must be larger than the dipole stretch")]
 		[InlineData("5", false, "No positive peaks.  Please modify your arguments.")]
