@@ -42,13 +42,13 @@ namespace Ixritra.GX.CS.dalnoria
 				hDB.SetSelect (iSelect);
 			hTable.iLines = (int[]) Lines.ToArray (typeof (int));
 
-			int[] iXYT = { hDB.GetXYZChanSymb (0), hDB.GetXYZChanSymb (1), hDB.FindSymb (sTime, 2) };
+			int[] iXYT = { hDB.GetXYZChanSymb (0), hDB.GetXYZChanSymb (1), hDB.FindSymb (sTime, (int)DB_SYMB_TYPE.CHAN) };
 			if (iXYT[0] == -1 || iXYT[1] == -1 || iXYT[2] == -1)
 				CSYS.Abort ("The database must hold the X, Y and time (" + sTime + ") channels.");
 			hTable.bArray = bArray;
 			hTable.iChans = new int[Channels.Length];
 			for (int i = 0; i < Channels.Length; i ++)
-				if ((hTable.iChans[i] = hDB.FindSymb (Channels[i], 2)) == -1)
+				if ((hTable.iChans[i] = hDB.FindSymb (Channels[i], (int)DB_SYMB_TYPE.CHAN)) == -1)
 					CSYS.Abort ("Could not find channel " + Channels[i]);
 			hTable.iColumns = bArray ? hDB.iGetChanArraySize (hTable.iChans[0]) : Channels.Length;
 			hTable.iWidth = DATA_COL + hTable.iColumns;

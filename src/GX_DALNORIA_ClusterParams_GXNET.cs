@@ -1313,7 +1313,7 @@ namespace Ixritra.GX.CS.dalnoria
 				hLSTData = CLST.Create(4096);
 				m_hDB = CDB.Open(strFile, "SUPER","");
 				m_hDB.SymbLST(hLSTData, symb);
-				hLSTData.Sort(0, 0);
+				hLSTData.Sort((int)LST_SORT_TYPE.ASCENDING, (int)LST_SORT_FLAGS.NOCASE);
 				for (int i = 0; i < hLSTData.iSize(); i++)
 				{
 					strCSymb = "";
@@ -1402,11 +1402,11 @@ namespace Ixritra.GX.CS.dalnoria
 					CDB.Create(m_strTargetCombined,200,50,270,10,100,"SUPER","");
 				}
 			}
-			RefreshSymbList(m_strSiteCombined,2,cbchannel, m_strChannel);
+			RefreshSymbList(m_strSiteCombined,(int)DB_SYMB_TYPE.CHAN,cbchannel, m_strChannel);
 			if(CSYS.iFileExist(m_strTargetCombined) == 1)
 			{
 				RefreshSymbList(m_strTargetCombined,1,cbgroup,m_strGroup);
-				RefreshSymbList(m_strTargetCombined,2,cbidchannel,m_strIDChannel);
+				RefreshSymbList(m_strTargetCombined,(int)DB_SYMB_TYPE.CHAN,cbidchannel,m_strIDChannel);
 			}
 
 			//highlight the last used variables:channel, group and so on
@@ -1981,7 +1981,7 @@ namespace Ixritra.GX.CS.dalnoria
 					MessageBox.Show("Failed to open the site databsae");
 					return;
 				}
-				if ((iZ = m_hSDB.FindSymb(m_strChannel, 2)) != -1)
+				if ((iZ = m_hSDB.FindSymb(m_strChannel, (int)DB_SYMB_TYPE.CHAN)) != -1)
 				{
 					CVV	h_vvD = CVV.Create(1,0);
 
@@ -2326,14 +2326,14 @@ namespace Ixritra.GX.CS.dalnoria
 					if(m_hSDB !=null)
 					{
 						//if channel name exist
-						iSens = this.m_hSDB.FindSymb(m_strChannel, 2); 
+						iSens = this.m_hSDB.FindSymb(m_strChannel, (int)DB_SYMB_TYPE.CHAN); 
 						if (iSens != -1)
 						{
 							//masking channel
-							iFlag = this.m_hSDB.FindSymb(szClusterFlag, 2);
+							iFlag = this.m_hSDB.FindSymb(szClusterFlag, (int)DB_SYMB_TYPE.CHAN);
 							if (iFlag == -1)
 							{
-								iFlag = this.m_hSDB.CreateSymb(szClusterFlag,2,0,2);
+								iFlag = this.m_hSDB.CreateSymb(szClusterFlag,(int)DB_SYMB_TYPE.CHAN,0,2);
 								this.m_hSDB.Commit();
 							}
 							CSTR.IFormatReal(rSensubk,ref strUpper,0,12,4);
@@ -2396,8 +2396,8 @@ namespace Ixritra.GX.CS.dalnoria
 
 							//get existing channels
 							hLSTData = CLST.Create(4096);
-							m_hSDB.SymbLST(hLSTData, 2);
-							hLSTData.Sort(0, 0);
+							m_hSDB.SymbLST(hLSTData, (int)DB_SYMB_TYPE.CHAN);
+							hLSTData.Sort((int)LST_SORT_TYPE.ASCENDING, (int)LST_SORT_FLAGS.NOCASE);
 							nChans = hLSTData.iSize();
 
 							hChanVV = CVV.Create(-64, nChans);
@@ -2482,10 +2482,10 @@ namespace Ixritra.GX.CS.dalnoria
 							iTGrp = m_hTDB.CreateSymb(cbgroup.Text.Trim(),1, 0, 200);
 							m_hTDB.LockSymb(iTGrp,1,-1);
 							m_hTDB.SetGroupClass(iTGrp, "TARGETS");
-							iFid = m_hTDB.FindSymb(cbidchannel.Text.Trim(), 2);
+							iFid = m_hTDB.FindSymb(cbidchannel.Text.Trim(), (int)DB_SYMB_TYPE.CHAN);
 							if(iFid == -1)
 							{
-								iFid = m_hTDB.CreateSymb(cbidchannel.Text.Trim(),2, 0, 3);
+								iFid = m_hTDB.CreateSymb(cbidchannel.Text.Trim(),(int)DB_SYMB_TYPE.CHAN, 0, 3);
 								if(iFid == -1)
 								{
 									MessageBox.Show("Can not create ID channel in the target database.");

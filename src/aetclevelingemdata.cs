@@ -687,8 +687,8 @@ namespace Ixritra.GX.CS.dalnoria
 				{
 					GetSiteDB (sDatabase);
 					hLST = CLST.Create(4096);
-					hSDB.SymbLST(hLST, 2);
-					hLST.Sort (0, 0);
+					hSDB.SymbLST(hLST, (int)DB_SYMB_TYPE.CHAN);
+					hLST.Sort ((int)LST_SORT_TYPE.ASCENDING, (int)LST_SORT_FLAGS.NOCASE);
 					for (int i = 0; i < hLST.iSize (); i ++)
 					{
 						string sChannel = "";
@@ -719,8 +719,8 @@ namespace Ixritra.GX.CS.dalnoria
 				{
 					GetSiteDB (sDatabase);
 					hLST = CLST.Create(4096);
-					hSDB.SymbLST(hLST, 2);
-					hLST.Sort (0, 0);
+					hSDB.SymbLST(hLST, (int)DB_SYMB_TYPE.CHAN);
+					hLST.Sort ((int)LST_SORT_TYPE.ASCENDING, (int)LST_SORT_FLAGS.NOCASE);
 					for (int i = 0; i < hLST.iSize (); i ++)
 					{
 						string sChannel = "";
@@ -922,7 +922,7 @@ namespace Ixritra.GX.CS.dalnoria
 			string sChannels = "";
 			for (int gi = 0; gi < lbxDataChannels.SelectedItems.Count; gi ++)
 			{
-				int iChan = hSDB.FindSymb (Convert.ToString(lbxDataChannels.SelectedItems[gi]), 2);
+				int iChan = hSDB.FindSymb (Convert.ToString(lbxDataChannels.SelectedItems[gi]), (int)DB_SYMB_TYPE.CHAN);
 				if (hSDB.iGetChanArraySize (iChan) > 1)
 				{
 					sChannels = Convert.ToString(lbxDataChannels.SelectedItems[gi]);

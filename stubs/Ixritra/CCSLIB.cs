@@ -28,8 +28,8 @@ namespace Ixritra.PS.GXNet
 			{
 				string sChan = "";
 				hChanVV.IGetString(i, ref sChan);
-				if (hDB.FindSymb(sChan, 2) != -1)
-					Chans.Add(hDB.FindSymb(sChan, 2));
+				if (hDB.FindSymb(sChan, (int)DB_SYMB_TYPE.CHAN) != -1)
+					Chans.Add(hDB.FindSymb(sChan, (int)DB_SYMB_TYPE.CHAN));
 			}
 
 			// every point of the selected lines: X, Y and the values of each channel
@@ -118,7 +118,7 @@ namespace Ixritra.PS.GXNet
 				Clusters.Add(Members);
 			}
 
-			int iTX = hTDB.CreateSymb("X", 2, 0, 5), iTY = hTDB.CreateSymb("Y", 2, 0, 5);
+			int iTX = hTDB.CreateSymb("X", (int)DB_SYMB_TYPE.CHAN, 0, 5), iTY = hTDB.CreateSymb("Y", (int)DB_SYMB_TYPE.CHAN, 0, 5);
 			CVV hX = CVV.Create(1, 0), hY = CVV.Create(1, 0), hID = CVV.Create(1, 0);
 			hTDB.GetChanVV(iGroup, iTX, hX);
 			hTDB.GetChanVV(iGroup, iTY, hY);

@@ -146,7 +146,7 @@ namespace GeoEngine.Core.GXNet
 
 		public int GetXYZChanSymb(int iAxis)
 		{
-			return FindSymb(iAxis == 0 ? "X" : iAxis == 1 ? "Y" : "Z", 2);
+			return FindSymb(iAxis == 0 ? "X" : iAxis == 1 ? "Y" : "Z", (int)DB_SYMB_TYPE.CHAN);
 		}
 
 		public void GetIPJ(int iChan, CIPJ hIPJ)

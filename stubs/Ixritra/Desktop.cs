@@ -74,14 +74,14 @@ namespace Ixritra.Desktop.GXNet
 		public static CEXP Create(CDB hDB, string sText, int iLength)
 		{
 			string[] Parts = sText.Trim().TrimEnd(';').Split(new[] { '=' }, 2);
-			if (Parts.Length != 2 || hDB.FindSymb(Parts[0].Trim(), 2) == -1)
+			if (Parts.Length != 2 || hDB.FindSymb(Parts[0].Trim(), (int)DB_SYMB_TYPE.CHAN) == -1)
 				CSYS.Abort("The expression must assign a channel of the database: " + sText);
 			Interpreter hInterpreter = new Interpreter();
 			string[] Names = hInterpreter.DetectIdentifiers(Parts[1]).UnknownIdentifiers.ToArray();
 			CEXP hExp = new CEXP { m_sOutput = Parts[0].Trim(), m_iInputs = new int[Names.Length] };
 			for (int i = 0; i < Names.Length; i++)
 			{
-				hExp.m_iInputs[i] = hDB.FindSymb(Names[i], 2);
+				hExp.m_iInputs[i] = hDB.FindSymb(Names[i], (int)DB_SYMB_TYPE.CHAN);
 				if (hExp.m_iInputs[i] == -1)
 					CSYS.Abort("There is no channel " + Names[i] + " in the database.");
 			}
@@ -112,7 +112,7 @@ namespace Ixritra.Desktop.GXNet
 				if (!bDummy)
 					hOut.SetReal(iRow, Convert.ToDouble(hExp.m_hLambda.Invoke(Values)));
 			}
-			hDB.PutChanVV(iLine, hDB.FindSymb(hExp.m_sOutput, 2), hOut);
+			hDB.PutChanVV(iLine, hDB.FindSymb(hExp.m_sOutput, (int)DB_SYMB_TYPE.CHAN), hOut);
 		}
 	}
 

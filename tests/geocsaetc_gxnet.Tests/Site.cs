@@ -116,7 +116,7 @@ namespace geocsaetc_gxnet.Tests
 			CDB hDB = CDB.Open(sDatabase, "SUPER", "");
 			try
 			{
-				int iChan = hDB.FindSymb(sChannel, 2);
+				int iChan = hDB.FindSymb(sChannel, (int)DB_SYMB_TYPE.CHAN);
 				int iWidth = hDB.iGetChanArraySize(iChan);
 				CVA hVA = CVA.Create(1, 0, 1);
 				hDB.GetChanVA(hDB.FindSymb(sLine, 1), iChan, hVA);
