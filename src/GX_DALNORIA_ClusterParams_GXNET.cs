@@ -1307,12 +1307,12 @@ namespace Ixritra.GX.CS.dalnoria
 		{
 			if (strFile.Length > 0)
 			{
-				CDB		m_hDB = null;
+				CDB		hDB = null;
 				CLST		hLSTData = null;
 				string	strCSymb="";
 				hLSTData = CLST.Create(4096);
-				m_hDB = CDB.Open(strFile, "SUPER","");
-				m_hDB.SymbLST(hLSTData, symb);
+				hDB = CDB.Open(strFile, "SUPER","");
+				hDB.SymbLST(hLSTData, symb);
 				hLSTData.Sort((int)LST_SORT_TYPE.ASCENDING, (int)LST_SORT_FLAGS.NOCASE);
 				for (int i = 0; i < hLSTData.iSize(); i++)
 				{
@@ -1326,14 +1326,14 @@ namespace Ixritra.GX.CS.dalnoria
 
 				if(strchannel.Length > 0)
 				{
-					if(m_hDB.iExistSymb(strchannel,symb) != 0)
+					if(hDB.iExistSymb(strchannel,symb) != 0)
 					{
-						m_hDB.Dispose();
+						hDB.Dispose();
 						lb.SelectedItem = strchannel;
-						m_hDB = CDB.Open(strFile, "SUPER","");
+						hDB = CDB.Open(strFile, "SUPER","");
 					}
 				}
-				m_hDB.Dispose();
+				hDB.Dispose();
 			}//end if length >0	
 		}//end refreshsymblist
 
@@ -1473,9 +1473,9 @@ namespace Ixritra.GX.CS.dalnoria
 				{
 					string szTemp=""; 
 					CSYS.IGetPath(0,ref szTemp);
-					if(szTemp.ToString().Length > 0)
+					if(szTemp.Length > 0)
 					{
-						openFileDialoggdb.InitialDirectory = szTemp.ToString();
+						openFileDialoggdb.InitialDirectory = szTemp;
 					}
 					else
 					{
@@ -1963,8 +1963,8 @@ namespace Ixritra.GX.CS.dalnoria
 		private void cbchannel_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			int		iZ, iPnt;
-			double rPercbk = 0;
-			double rSensubk = 0;
+			double rPercent = 0;
+			double rValue = 0;
 
 			m_strChannel = cbchannel.Text.Trim();
 			if(m_strChannel.Length > 0)
@@ -2010,16 +2010,16 @@ namespace Ixritra.GX.CS.dalnoria
 					}
 					m_hSDB.UnLockSymb(iZ);
 					//get value
-					GetTextVal(tbpercbk,ref rPercbk);
-					rSensubk = m_hST.rEquivalentValue(rPercbk);
-					Settextval(tbsensubk,rSensubk);
+					GetTextVal(tbpercbk,ref rPercent);
+					rValue = m_hST.rEquivalentValue(rPercent);
+					Settextval(tbsensubk,rValue);
 
-					GetTextVal(tbpercmin,ref rPercbk);
-					rSensubk = m_hST.rEquivalentValue(rPercbk);
-					Settextval(tbsensumin,rSensubk);
-					GetTextVal(tbpercmax,ref rPercbk);
-					rSensubk = m_hST.rEquivalentValue(rPercbk);
-					Settextval(tbsensumax,rSensubk);
+					GetTextVal(tbpercmin,ref rPercent);
+					rValue = m_hST.rEquivalentValue(rPercent);
+					Settextval(tbsensumin,rValue);
+					GetTextVal(tbpercmax,ref rPercent);
+					rValue = m_hST.rEquivalentValue(rPercent);
+					Settextval(tbsensumax,rValue);
 				}
 				m_hSDB.Dispose();
 				EnableOKButton();
@@ -2213,8 +2213,8 @@ namespace Ixritra.GX.CS.dalnoria
 		//start dialog execution
 		private void btnok_Click(object sender, System.EventArgs e)
 		{
-			double	rSensubk = CSYS.rDUMMY;
-			double	rSensumin = CSYS.rDUMMY;
+			double	rUpper = CSYS.rDUMMY;
+			double	rLower = CSYS.rDUMMY;
 
 			CVV		vv;					//Data buffers
 			CVV		hChanVV;			//channel names
@@ -2318,8 +2318,8 @@ namespace Ixritra.GX.CS.dalnoria
 				//channel exists
 				if(this.m_strChannel.Length > 0)
 				{
-					rSensubk = m_rSensubk + m_rAmpthreshold;
-					rSensumin = m_rSensubk - m_rAmpthreshold;
+					rUpper = m_rSensubk + m_rAmpthreshold;
+					rLower = m_rSensubk - m_rAmpthreshold;
 
 					//Open data file
 					this.m_hSDB = CDB.Open(this.m_strSiteCombined,"SUPER","");
@@ -2336,8 +2336,8 @@ namespace Ixritra.GX.CS.dalnoria
 								iFlag = this.m_hSDB.CreateSymb(szClusterFlag,(int)DB_SYMB_TYPE.CHAN,0,2);
 								this.m_hSDB.Commit();
 							}
-							CSTR.IFormatReal(rSensubk,ref strUpper,0,12,4);
-							CSTR.IFormatReal(rSensumin,ref strLower,0,12,4);
+							CSTR.IFormatReal(rUpper,ref strUpper,0,12,4);
+							CSTR.IFormatReal(rLower,ref strLower,0,12,4);
 							szExp = szClusterFlag+"=("+m_strChannel+">"+strUpper+")?1:(("+m_strChannel+"<"+strLower+")?-1:0);";
 							try
 							{
@@ -2373,7 +2373,7 @@ namespace Ixritra.GX.CS.dalnoria
 								m_hSDB.LockSymb(iLine,0,-1);
 								this.m_hSDB.GetChanVV(iLine,iSens,vv);
 								iN = vv.iLength();
-								Ixritra.Desktop.GXNet.CVVU.Clip(vv, rSensubk, CSYS.rDUMMY, 0);
+								Ixritra.Desktop.GXNet.CVVU.Clip(vv, rUpper, CSYS.rDUMMY, 0);
 								iSum = vv.iCountDummies(0,-1);
 								iPosPeaks += iN-iSum;
 								m_hSDB.UnLockSymb(iLine);
@@ -2623,7 +2623,7 @@ namespace Ixritra.GX.CS.dalnoria
 			//show help
 			try
 			{
-				CSYS.DisplayHelp("geocsaetc_gxnet",                                        "IXRITRA_GX_CS_DALNORIA_AETCCLUSTERPARAMS_RUN"); 
+				CSYS.DisplayHelp("geocsaetc_gxnet", "IXRITRA_GX_CS_DALNORIA_AETCCLUSTERPARAMS_RUN"); 
 			}
 			catch (Exception ex) //deal with exceptions from dialog
 			{   

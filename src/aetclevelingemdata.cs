@@ -777,8 +777,8 @@ namespace Ixritra.GX.CS.dalnoria
 					{
 						sFolderName = "";
 						CSYS.IGetPath(0, ref sFolderName);
-						if (sFolderName.ToString().Length > 0)
-							OpenFileDialog.InitialDirectory = sFolderName.ToString();
+						if (sFolderName.Length > 0)
+							OpenFileDialog.InitialDirectory = sFolderName;
 						else
 							OpenFileDialog.InitialDirectory = @".\";
 					}

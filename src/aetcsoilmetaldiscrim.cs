@@ -758,9 +758,9 @@ namespace Ixritra.GX.CS.dalnoria
                     {
                         String sCWD = "";
                         CSYS.IGetPath(0, ref sCWD);
-                        if (sCWD.ToString().Length > 0)
+                        if (sCWD.Length > 0)
                         {
-                            OpenFileDialog.InitialDirectory = sCWD.ToString();
+                            OpenFileDialog.InitialDirectory = sCWD;
                         }
                         else
                         {
